@@ -1,0 +1,10 @@
+using UnityEngine;
+using uFrame.Kernel;
+
+public class Globals
+{
+    /// <summary>
+    /// This must match the kernel scene's name exactly.
+    /// </summary>
+    public static string DefaultKernalSceneName = "KernelScene";
+}
