@@ -17,7 +17,7 @@ public class CameraFade : uFrameComponent
         _renderMaterial.color = Color.black;
         this.OnEvent<CameraFadeEvent>().Subscribe(evt =>
         {
-            if (evt.Type == CameraFadeEvent.FadeType.In)
+            if (evt.Type == CameraFadeEvent.CameraFadeType.FadeIn)
                 StartCoroutine(FadeIn(evt.Duration));
             else
                 StartCoroutine(FadeOut(evt.Duration));
