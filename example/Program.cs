@@ -70,7 +70,6 @@ public static class Scenes
         Register();
         Engine.LoadScene("GameScene");
         for (int i = 0; i < 120 && GameOver?.Name == null; i++) Engine.Run(0.5f);
-        Engine.Run(0.5f);
         Console.WriteLine("Score: " + GameOver.scoreText.shownText);
         Console.WriteLine("Death: " + GameOver.deathText.shownText);
     }

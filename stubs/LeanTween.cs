@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum LeanTweenType { linear, easeOutBounce, easeSpring }
+public enum LeanTweenType { easeOutBounce, easeSpring }
 
 public class LTDescr
 {

@@ -35,7 +35,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 {
     public string clipName;
     public bool isPlaying;
-    public int frame;
 
     public void Play(string name)
     {
@@ -47,7 +46,7 @@ public class tk2dSpriteAnimator : MonoBehaviour
 
     public void StopAndResetFrame()
     {
+        // Stopped on the clip's first frame.
         isPlaying = false;
-        frame = 0;
     }
 }
