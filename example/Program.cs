@@ -10,14 +10,21 @@ public static class Scenes
     /// <summary>The last GameOverScene built.</summary>
     public static GameOverScene GameOver;
 
-    /// <summary>A new object under parent with component T, its fields set as name, value pairs before it wakes.</summary>
+    /// <summary>Adds component T with its fields set as name, value pairs, as a scene file holds them.</summary>
+    public static T Add<T>(GameObject gameObject, params object[] fields) where T : Component, new()
+    {
+        var component = gameObject.AddComponent<T>();
+        for (int i = 0; i < fields.Length; i += 2) Engine.Set(component, (string)fields[i], fields[i + 1]);
+        return component;
+    }
+
+    /// <summary>A new object under parent with component T, its fields set before it wakes.</summary>
     public static T Make<T>(Transform parent, string name, params object[] fields) where T : Component, new()
     {
         var gameObject = new GameObject(name);
         gameObject.SetActive(false);
         gameObject.transform.SetParent(parent);
-        var component = gameObject.AddComponent<T>();
-        for (int i = 0; i < fields.Length; i += 2) Engine.Set(component, (string)fields[i], fields[i + 1]);
+        var component = Add<T>(gameObject, fields);
         gameObject.SetActive(true);
         return component;
     }
@@ -43,12 +50,9 @@ public static class Scenes
         {
             var root = Root<GameScene>("GameScene").transform;
             var player = Make<Player>(root, "Player");
-            var camera = new GameObject("Camera");
+            var camera = Make<CameraFade>(root, "Camera", "_renderMaterial", new Material()).gameObject;
             camera.SetActive(false);
-            camera.transform.SetParent(root);
-            Engine.Set(camera.AddComponent<CameraFade>(), "_renderMaterial", new Material());
-            Engine.Set(camera.AddComponent<CameraFollow>(), "_target", player.transform);
-            camera.GetComponent<CameraFollow>().minHeight = -100;
+            Add<CameraFollow>(camera, "_target", player.transform, "minHeight", -100f);
             camera.SetActive(true);
             var minutes = Make<tk2dTextMesh>(root, "Minutes");
             var seconds = Make<tk2dTextMesh>(root, "Seconds");

@@ -50,7 +50,7 @@ public class LeanTween : MonoBehaviour
     public static LTDescr rotateZ(GameObject gameObject, float to, float time)
     {
         var from = gameObject.transform.rotation.eulerAngles.z;
-        return Add(gameObject, time, t => gameObject.transform.rotation = Quaternion.Euler(0, 0, from + (to - from) * Math.Min(t, 1)));
+        return Add(gameObject, time, t => gameObject.transform.rotation = Quaternion.Euler(0, 0, from + (to - from) * t));
     }
 
     public static LTDescr scale(GameObject gameObject, Vector3 to, float time)
@@ -68,7 +68,7 @@ public class LeanTween : MonoBehaviour
         foreach (var tween in _tweens.ToArray())
         {
             tween.elapsed += Time.deltaTime;
-            tween.apply(tween.elapsed / tween.time);
+            tween.apply(Math.Min(tween.elapsed / tween.time, 1));
             if (tween.elapsed < tween.time - 0.0001f) continue;
             _tweens.Remove(tween);
             tween.onComplete?.Invoke();

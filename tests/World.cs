@@ -40,12 +40,7 @@ public abstract class World
         return gameObject;
     }
 
-    protected static T Add<T>(GameObject gameObject, params object[] fields) where T : Component, new()
-    {
-        var component = gameObject.AddComponent<T>();
-        for (int i = 0; i < fields.Length; i += 2) Engine.Set(component, (string)fields[i], fields[i + 1]);
-        return component;
-    }
+    protected static T Add<T>(GameObject gameObject, params object[] fields) where T : Component, new() => Scenes.Add<T>(gameObject, fields);
 
     protected static T Live<T>(T component) where T : Component
     {
