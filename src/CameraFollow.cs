@@ -52,9 +52,10 @@ public class CameraFollow : uFrameComponent {
             Debug.Log("SHoudl unpause");
         }).DisposeWith(this);
 
-        this.OnEvent<BeginGameEvent>().Subscribe(evt =>
+        this.OnEvent<GameOverEvent>().Subscribe(evt =>
         {
             isPaused = true;
+            StopAllCoroutines();
         }).DisposeWith(this);
 
         _currentY = transform.position.y;

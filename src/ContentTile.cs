@@ -7,7 +7,8 @@ public class ContentTile : Tile
 
     protected override void DestroyTile()
     {
-        for (int i = 0; i < Random.Range(1, maxContentSpawn); i++)
+        int count = Random.Range(1, maxContentSpawn);
+        for (int i = 0; i < count; i++)
         {
             GameObject contentGO = ObjectPoolController.Instantiate(contentPrefab, transform.position, Quaternion.identity);
             contentGO.transform.SetParent(transform.parent);

@@ -2,7 +2,8 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// A crate that explodes, through a spawned Bomb, after a delay when broken or after a long fall.
+/// A crate that explodes, through a spawned Bomb, after a delay when broken, or at once after a
+/// heavy hit or a long fall.
 /// </summary>
 public class ExplosiveCrate : Crate
 {
@@ -47,7 +48,10 @@ public class ExplosiveCrate : Crate
         // Set before the delay, so further hits during the flash cannot start a second explosion.
         _ignoreDamage = true;
 
-        yield return new WaitForSeconds(_explodeDelay);
+        if (!immediately)
+        {
+            yield return new WaitForSeconds(_explodeDelay);
+        }
 
         if (_spriteAnimator != null && hitAnimation != null)
         {

@@ -179,7 +179,7 @@ public class ItemTests : World
     }
 
     [Fact]
-    public void J23_CameraDescendsFollowsTheTargetDownOnlyAndStopsAtMinHeight()
+    public void J23_CameraDescendsFollowsTheTargetDownOnly_PausesOnGameOver_AndStopsAtMinHeight()
     {
         var target = new GameObject("Target").transform;
         var camera = Scenes.Make<CameraFollow>(null, "Camera", "_target", target, "descentRate", 1f, "minHeight", -10f).transform;
@@ -194,7 +194,11 @@ public class ItemTests : World
         target.position = new Vector3(0, 2, 0);
         Engine.Run(0.05f);
         Assert.Equal(-3f, camera.position.y);
+        Probe.Publish(new GameOverEvent());
         target.position = new Vector3(0, -30, 0);
+        Engine.Run(3);
+        Assert.Equal(-3f, camera.position.y);
+        Probe.Publish(new BeginGameEvent());
         Engine.Run(3);
         Assert.Equal(-5.5f, camera.position.y);
     }
