@@ -34,7 +34,7 @@ public class ItemTests : World
     }
 
     [Fact]
-    public void J15_ThrownBombDamagesEverythingInRangeEachPassThenReturnsToThePool()
+    public void ThrownBombDamagesEverythingInRangeEachPassThenReturnsToThePool()
     {
         var prefab = BombPrefab("range", 2.5f, "fuse", 1f);
         Add<tk2dSpriteAnimator>(prefab);
@@ -51,7 +51,7 @@ public class ItemTests : World
     }
 
     [Fact]
-    public void J16_BombBagThrowsAPooledBombWithItsRangeAndFuse()
+    public void BombBagThrowsAPooledBombWithItsRangeAndFuse()
     {
         var bag = Bag(out var count);
         Assert.True(bag.Use(Vector3.right, Vector2.zero));
@@ -77,7 +77,7 @@ public class ItemTests : World
     }
 
     [Fact]
-    public void J17_PickaxeHitsTheFirstDamageableInReachAndSwingsBack()
+    public void PickaxeHitsTheFirstDamageableInReachAndSwingsBack()
     {
         var pickaxe = Scenes.Make<Pickaxe>(null, "Pickaxe", "layerMask", (LayerMask)~0);
         Tile right = Tile<Tile>(1, 0), above = Tile<Tile>(0, 1);
@@ -94,7 +94,7 @@ public class ItemTests : World
     }
 
     [Fact]
-    public void J18_SpikesShowOneVariantAndSpikeWhatEnters()
+    public void SpikesShowOneVariantAndSpikeWhatEnters()
     {
         var spikes = Trigger(0, 0);
         var variants = new[] { new GameObject("A"), new GameObject("B"), new GameObject("C") };
@@ -109,7 +109,7 @@ public class ItemTests : World
     }
 
     [Fact]
-    public void J19_CollectionTakesATaggedPickup()
+    public void CollectionTakesATaggedPickup()
     {
         Live(Add<Collection>(Trigger(0, 0)));
         var pickup = Pooled("Pickup", "PointValue", 25);
@@ -131,7 +131,7 @@ public class ItemTests : World
     }
 
     [Fact]
-    public void J20_ContentCleanupPoolsWhatEnters()
+    public void ContentCleanupPoolsWhatEnters()
     {
         Live(Add<ContentCleanup>(Trigger(0, 0)));
         var item = Pooled("Untagged");
@@ -141,7 +141,7 @@ public class ItemTests : World
     }
 
     [Fact]
-    public void J21_DestroyAfterDelayPoolsTheObjectAfterItsDelay()
+    public void DestroyAfterDelayPoolsTheObjectAfterItsDelay()
     {
         var prefab = At(0, 0);
         Add<DestroyAfterDelay>(prefab, "_delay", 1f);
@@ -153,7 +153,7 @@ public class ItemTests : World
     }
 
     [Fact]
-    public void J22_ClockCountsDownFlashesUnderTenSecondsAndTimesUpOnce()
+    public void ClockCountsDownFlashesUnderTenSecondsAndTimesUpOnce()
     {
         var seconds = Clock(12f, out var minutes);
         Probe.Publish(new BeginGameEvent());
@@ -179,7 +179,7 @@ public class ItemTests : World
     }
 
     [Fact]
-    public void J23_CameraDescendsFollowsTheTargetDownOnly_PausesOnGameOver_AndStopsAtMinHeight()
+    public void CameraDescendsFollowsTheTargetDownOnly_PausesOnGameOver_AndStopsAtMinHeight()
     {
         var target = new GameObject("Target").transform;
         var camera = Scenes.Make<CameraFollow>(null, "Camera", "_target", target, "descentRate", 1f, "minHeight", -10f).transform;
@@ -220,7 +220,7 @@ public class ItemTests : World
     }
 
     [Fact]
-    public void J24_TickerShowsTheTopTenScoresAndScrollsLeftWrapping()
+    public void TickerShowsTheTopTenScoresAndScrollsLeftWrapping()
     {
         var still = Live(Add<TickerText>(Add<tk2dTextMesh>(At(0, 0)).gameObject));
         Engine.Run(0.1f);
@@ -242,7 +242,7 @@ public class ItemTests : World
     }
 
     [Fact]
-    public void J26_PlayerDiesAtZeroDurabilityOrWhenCrushed()
+    public void PlayerDiesAtZeroDurabilityOrWhenCrushed()
     {
         var player = Player(0, 0, 2);
         player.Damage(1, DamageType.Bomb);

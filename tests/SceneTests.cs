@@ -12,7 +12,7 @@ public class StartTests : World
     public StartTests() : base(withKernel: false) { }
 
     [Fact]
-    public void J2_TheExampleRoundEndsOnTheGameOverScreen()
+    public void TheExampleRoundEndsOnTheGameOverScreen()
     {
         Scenes.Main();
         Assert.Equal("$0", Scenes.GameOver.scoreText.shownText);
@@ -20,7 +20,7 @@ public class StartTests : World
     }
 
     [Fact]
-    public void J3_SceneLoadsTheKernelFirstFadesInAndIsHandedOver()
+    public void SceneLoadsTheKernelFirstFadesInAndIsHandedOver()
     {
         var material = new Material();
         MenuScene first = null, second = null;
@@ -60,7 +60,7 @@ public class SceneTests : World
     }
 
     [Fact]
-    public void J4_GameOverSceneShowsScoreAndDeathFromItsSettings()
+    public void GameOverSceneShowsScoreAndDeathFromItsSettings()
     {
         var scene = LoadGameOverScene(new GameOverSettings() { Score = 150, deathType = DamageType.Spikes });
         Assert.Equal("$150", scene.scoreText.shownText);
@@ -84,7 +84,7 @@ public class SceneTests : World
     }
 
     [Fact]
-    public void J5_RestartFadesOutThenLoadsTheTipsSceneAndUnloadsGameOver()
+    public void RestartFadesOutThenLoadsTheTipsSceneAndUnloadsGameOver()
     {
         MenuScene tips = null;
         Engine.Scenes["TipsScene"] = () => tips = Scenes.Root<MenuScene>("TipsScene");
@@ -99,7 +99,7 @@ public class SceneTests : World
     }
 
     [Fact]
-    public void J5_QuitReachesTheApplicationAndLeaderboardsShowWithTheCursor()
+    public void QuitReachesTheApplicationAndLeaderboardsShowWithTheCursor()
     {
         var scene = LoadGameOverScene(new GameOverSettings());
         Application.quitRequested = false;
@@ -112,7 +112,7 @@ public class SceneTests : World
     }
 
     [Fact]
-    public void J6_ClosingTheControlMapperHidesTheCursorAndSelectsLeaderboards()
+    public void ClosingTheControlMapperHidesTheCursorAndSelectsLeaderboards()
     {
         var scene = LoadGameOverScene(new GameOverSettings());
         var controlMapper = Scenes.Make<DisableEventSender>(null, "ControlMapper");
@@ -124,7 +124,7 @@ public class SceneTests : World
     }
 
     [Fact]
-    public void J7_ControlMapSceneLoaderSwitchesItsListenerOff()
+    public void ControlMapSceneLoaderSwitchesItsListenerOff()
     {
         ControlMapScene scene = null;
         Engine.Scenes["ControlMapScene"] = () => scene = Scenes.Root<ControlMapScene>("ControlMapScene");
@@ -135,7 +135,7 @@ public class SceneTests : World
     }
 
     [Fact]
-    public void J25_GameSceneBeginsAfterItsFadeInAddsPointsAndEndsOnGameOver()
+    public void GameSceneBeginsAfterItsFadeInAddsPointsAndEndsOnGameOver()
     {
         Engine.LoadScene("GameScene");
         Engine.Run(0.4f);

@@ -16,7 +16,7 @@ public class TileTests : World
     }
 
     [Fact]
-    public void J8_TileTakesDamageBreaksIntoThePoolAndComesBackWhole()
+    public void TileTakesDamageBreaksIntoThePoolAndComesBackWhole()
     {
         var prefab = TilePrefab<Tile>(0, 0, "hitFX", "hit", "onDestroyFX", "break", "PointValue", 10, "x", 3, "y", 4).gameObject;
         var tile = ObjectPoolController.Instantiate(prefab, new Vector3(2, 3, 0), Quaternion.identity).GetComponent<Tile>();
@@ -39,7 +39,7 @@ public class TileTests : World
     }
 
     [Fact]
-    public void J9_ChestAndContentTileSpillPooledContentUnderTheirParent()
+    public void ChestAndContentTileSpillPooledContentUnderTheirParent()
     {
         var level = new GameObject("Level").transform;
         var content = At(0, 0, "Pickup");
@@ -58,7 +58,7 @@ public class TileTests : World
     }
 
     [Fact]
-    public void J10_BombRefillCrateAddsABombToTheBag()
+    public void BombRefillCrateAddsABombToTheBag()
     {
         var bag = Bag(out var count);
         bag.Use(Vector3.right, Vector2.zero);
@@ -69,7 +69,7 @@ public class TileTests : World
     }
 
     [Fact]
-    public void J11_BonusTimeCrateAddsItsSecondsToTheClock()
+    public void BonusTimeCrateAddsItsSecondsToTheClock()
     {
         var seconds = Clock(30f, out _);
         Probe.Publish(new BeginGameEvent());
@@ -80,7 +80,7 @@ public class TileTests : World
     }
 
     [Fact]
-    public void J12_CrateFallsCrushesWhatItLandsOnAndReportsOnlyLongFalls()
+    public void CrateFallsCrushesWhatItLandsOnAndReportsOnlyLongFalls()
     {
         Tile<Tile>(0, 0);
         Tile<Tile>(5, 0);
@@ -99,7 +99,7 @@ public class TileTests : World
     }
 
     [Fact]
-    public void J13_HeavyCrateLongFallPassesTheImpactDownTheStack()
+    public void HeavyCrateLongFallPassesTheImpactDownTheStack()
     {
         var floor = Tile<Tile>(0, 0, "_initialDurability", 5f);
         var stacked = Tile<HeavyCrate>(0, 1);
@@ -109,7 +109,7 @@ public class TileTests : World
     }
 
     [Fact]
-    public void J14_BrokenExplosiveCrateExplodesOnceThroughAPooledBombAfterItsDelay()
+    public void BrokenExplosiveCrateExplodesOnceThroughAPooledBombAfterItsDelay()
     {
         Tile<Tile>(0, 0, "_initialDurability", 100f);
         var crate = Tile<ExplosiveCrate>(0, 1, "bombPrefab", BombPrefab());
