@@ -45,42 +45,42 @@ public class Crate : Tile
             return;
         }
 
-        // The speed is negative and grows each frame. shouldFall is this frame's step as a
+        // The speed is negative and grows each frame. fallStep is this frame's step as a
         // positive distance.
         _fallSpeed += Physics2D.gravity.y * Time.deltaTime;
         // With default gravity, after 0.5 s at 60 fps the speed is about -4.9, giving a step of
         // about 0.082.
-        var shouldFall = Mathf.Abs(_fallSpeed * Time.deltaTime);
+        var fallStep = Mathf.Abs(_fallSpeed * Time.deltaTime);
         for (int x = 0; x < rayOffsets.Length; x++)
         {
             // The length covers half a tile from the centre to the bottom edge, plus this frame's
             // step, so anything the step would reach is crushed this frame.
-            var newhits = Physics2D.RaycastAll(transform.position + rayOffsets[x], -Vector2.up, (0.5f + shouldFall), layermask);
-            if (newhits.Length > 1)
+            var edgeHits = Physics2D.RaycastAll(transform.position + rayOffsets[x], -Vector2.up, (0.5f + fallStep), layermask);
+            if (edgeHits.Length > 1)
             {
-                foreach (var newhit in newhits)
+                foreach (var edgeHit in edgeHits)
                 {
-                    if (newhit.collider.gameObject != gameObject)
+                    if (edgeHit.collider.gameObject != gameObject)
                     {
-                        Crush(newhit.collider.gameObject);
+                        Crush(edgeHit.collider.gameObject);
                     }
                 }
             }
         }
 
-        var hits2 = Physics2D.RaycastAll(transform.position, -Vector2.up, (0.5f + shouldFall), layermask);
-        if (hits2.Length <= 1) transform.position += Vector3.down * shouldFall;
+        var centreHits = Physics2D.RaycastAll(transform.position, -Vector2.up, (0.5f + fallStep), layermask);
+        if (centreHits.Length <= 1) transform.position += Vector3.down * fallStep;
         else
         {
-            foreach (var item in hits2)
+            foreach (var item in centreHits)
             {
                 if (item.collider.gameObject != gameObject)
                 {
                     Crush(item.collider.gameObject);
                     // Steps only as far as the bottom edge touching the hit. Y is then rounded to
                     // keep the crate on whole-unit rows.
-                    shouldFall = item.distance - 0.5f;
-                    var position = transform.position + Vector3.down * shouldFall;
+                    fallStep = item.distance - 0.5f;
+                    var position = transform.position + Vector3.down * fallStep;
                     position.y = Mathf.Round(position.y);
                     transform.position = position;
                     _ignoreDamage = false;
@@ -90,7 +90,7 @@ public class Crate : Tile
             }
         }
 
-        _totalFallDistance += shouldFall;
+        _totalFallDistance += fallStep;
         if (!_falling)
         {
             // A one-tile drop adds up to about 1 and never triggers. Two tiles (about 2) passes

@@ -13,9 +13,9 @@ public class HeavyCrate : Crate
         base.MaximumFallExceeded();
         // Only the next unit down is checked. Another HeavyCrate there receives the impact itself,
         // so a stack passes it down until a non-heavy object takes the damage.
-        var hits2 = Physics2D.RaycastAll(transform.position, -Vector2.up, 1, layermask);
-        if (hits2.Length <= 1)return;
-        foreach (var item in hits2)
+        var hits = Physics2D.RaycastAll(transform.position, -Vector2.up, 1, layermask);
+        if (hits.Length <= 1)return;
+        foreach (var item in hits)
         {
             
                 if (item.collider.gameObject != gameObject)
