@@ -9,7 +9,7 @@ public class BaseScene : Scene
 
     public override string DefaultKernelScene
     {
-        get { return Globals.DefaultKernalSceneName; }
+        get { return Globals.DefaultKernelSceneName; }
     }
 
     /// <summary>

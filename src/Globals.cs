@@ -6,5 +6,5 @@ public class Globals
     /// <summary>
     /// This must match the kernel scene's name exactly.
     /// </summary>
-    public static string DefaultKernalSceneName = "KernelScene";
+    public static string DefaultKernelSceneName = "KernelScene";
 }
