@@ -130,7 +130,6 @@ public class Clock : uFrameComponent
         // For example, 75.4 seconds gives "1:" and "15".
         int minute = Mathf.FloorToInt(_currentTime/60.0f);
         int second = Mathf.FloorToInt(_currentTime % 60.0f);
-        int fraction = Mathf.FloorToInt((_currentTime * 100.0f) % 100.0f);
 
         _minutes.text = minute + ":";
         _minutes.Commit();

@@ -21,21 +21,18 @@ public class Pickaxe : uFrameComponent, UsableItem
             direction = secondaryDirection;
         }
         // Reach is 0.625, the same as the crate support check.
-        RaycastHit2D newHit = Physics2D.Raycast(transform.position, direction, 1 - 0.375f, layerMask);
+        RaycastHit2D hit = Physics2D.Raycast(transform.position, direction, 1 - 0.375f, layerMask);
 
-        if (newHit.collider != null)
+        if (hit.collider != null)
         {
-            if (newHit.collider != null)
+            var mbs = hit.collider.gameObject.GetComponents<MonoBehaviour>();
+            foreach (var mb in mbs)
             {
-                var mbs = newHit.collider.gameObject.GetComponents<MonoBehaviour>();
-                foreach (var mb in mbs)
+                if (mb is IDamageable)
                 {
-                    if (mb is IDamageable)
-                    {
-                        var damageable = (IDamageable)mb;
-                        // Each hit deals 1 to every IDamageable component on the object.
-                        damageable.Damage(1, DamageType.None);
-                    }
+                    var damageable = (IDamageable)mb;
+                    // Each hit deals 1 to every IDamageable component on the object.
+                    damageable.Damage(1, DamageType.None);
                 }
             }
         }
